@@ -1,0 +1,39 @@
+using System.Configuration;
+using JaldeTec.Framework.Common.Assertions;
+using JaldeTec.Framework.Common.Configuration;
+using JaldeTec.Framework.Common.Enumerators;
+using JaldeTec.Framework.Common.Extension;
+using JaldeTec.Framework.Common.Singleton;
+
+namespace JaldeTec.Framework.Common.Environment
+{
+    public class Environments : SingletonImplementation<Environments>
+    {
+
+        public int LanguageId { get; set; }
+        public int DefaultLanguage { get; set; }
+
+
+        public T GetValueByKey<T>(string key)
+        {
+            return ConfigurationManager.AppSettings[key].TryConvert<T>();
+        }
+
+        /// <summary>
+        /// Pega a informação do arquivo config do o Enum referente ao AMBIENTE
+        /// </summary>
+        /// <returns></returns>
+        public static EnvironmentEnum GetCurrent()
+        {
+            var enviroment = ConfigurationHelper.GetFileNameValueByKey("Ambiente");
+
+            Assertion.Criar(!string.IsNullOrEmpty(enviroment), "O ambiente não foi especificado no web.config ou app.config.").Validate();
+
+            EnvironmentEnum result;
+            EnvironmentEnum.TryParse(enviroment, out result);
+
+            return result;
+        }
+
+    }
+}
