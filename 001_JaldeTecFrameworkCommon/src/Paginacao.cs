@@ -41,8 +41,7 @@ namespace JaldeTec.Framework.Common
                 Assertion.Criar(Pagina > 0, "Página atual não foi informada no construtor do objeto de paginação.").Validate();
                 var qtdeItensNaPagina = ((System.Collections.IList)Source).Count < quantidadeElementosPorPagina ? ((System.Collections.IList)Source).Count : quantidadeElementosPorPagina;
 
-                if (qtdeItensNaPagina == quantidadeElementosPorPagina)
-                    qtdeItensNaPagina = quantidadeElementosPorPagina * Pagina;
+                qtdeItensNaPagina += (Pagina - 1) * quantidadeElementosPorPagina;
 
                 var quantidadeRegistrosInicial = (Pagina - 1) * quantidadeElementosPorPagina;
                 if (Pagina > 1) quantidadeRegistrosInicial++;

@@ -25,7 +25,7 @@ namespace JaldeTec.Framework.Common.Environment
         /// <returns></returns>
         public static EnvironmentEnum GetCurrent()
         {
-            var enviroment = ConfigurationHelper.GetFileNameValueByKey("Ambiente");
+            var enviroment = ConfigurationHelper.GetFileNameValueByKey("Ambiente", false);
 
             Assertion.Criar(!string.IsNullOrEmpty(enviroment), "O ambiente não foi especificado no web.config ou app.config.").Validate();
 

@@ -403,7 +403,7 @@ namespace JaldeTec.Framework.Common.Serialization
         {
             try
             {
-                Type itemType = propertyInfo.PropertyType.GetProperties()[0].PropertyType;
+                Type itemType = propertyInfo.PropertyType.GetGenericArguments()[0];
                 IList<Type> derivedTypes = GetDerivedTypes(itemType);
 
                 XElement xElement = xContainer.Descendants().Where(x => x.Name.LocalName.Equals(propertyInfo.Name)).FirstOrDefault();

@@ -1,0 +1,9 @@
+namespace JaldeTec.Framework.Common.Enumerators
+{
+    public enum EnvironmentEnum
+    {
+        Desenvolvimento,
+        Homologacao,
+        Producao
+    }
+}

@@ -1,0 +1,8 @@
+namespace JaldeTec.Framework.Common.Enumerators
+{
+    public enum RangeEnum
+    {
+        Inclusive,
+        Exclusive
+    }
+}
