@@ -138,15 +138,15 @@ namespace JaldeTec.Framework.MQ.MSMQueue
         }
 
         /// <summary>
-        /// When the queue is missing, the queue is created and _msgQ is replaced by the created
-        /// instance. The transactional flag is fixed at creation and cannot change for an existing
-        /// queue.
+        /// When the queue is missing, the queue is created and _msgQ is kept, with its formatter,
+        /// category and label. The transactional flag is fixed at creation and cannot change for
+        /// an existing queue.
         /// </summary>
         private void VerifyMessageQueueExists(string queueName, bool isTransactional)
         {
             if (!System.Messaging.MessageQueue.Exists(queueName))
             {
-                _msgQ = System.Messaging.MessageQueue.Create(queueName, isTransactional);
+                System.Messaging.MessageQueue.Create(queueName, isTransactional);
             }
         }
 
