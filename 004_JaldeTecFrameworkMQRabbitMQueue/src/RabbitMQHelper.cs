@@ -1,7 +1,6 @@
 namespace JaldeTec.Framework.MQ.RabbitMQueue
 {
     using RabbitMQ.Client;
-    using RabbitMQ.Client.Events;
     using System.Text;
 
     /// <summary>
@@ -26,7 +25,7 @@ namespace JaldeTec.Framework.MQ.RabbitMQueue
             // The defaults point at a broker on the local machine.
             _queueName = "JaldeTec";
             _hostName = "localhost";
-            _routingKey = "LabMedSys";
+            _routingKey = "JaldeTec";
             // An empty exchange name selects the broker's default exchange, which delivers to the
             // queue whose name equals the routing key.
             _exchange = "";
@@ -121,8 +120,7 @@ namespace JaldeTec.Framework.MQ.RabbitMQueue
         /// <returns></returns>
         public virtual string ReceiveFirstMessage()
         {
-            // This stays null unless the Received handler runs before the method returns. An empty
-            // queue therefore gives null.
+            // An empty queue gives null.
             string _message = null;
             // create instance of connection factory
             ConnectionFactory factory = new ConnectionFactory() { HostName = _hostName };
@@ -140,25 +138,16 @@ namespace JaldeTec.Framework.MQ.RabbitMQueue
                                      autoDelete: false,
                                      arguments: null);
 
-                    // registering consumer with model and binding event to Reseved event
-                    EventingBasicConsumer consumer = new EventingBasicConsumer(model);
-                    // The handler runs on the client's consumer thread, not this one, and each
-                    // delivery it sees overwrites _message.
-                    consumer.Received += (sender, ea) =>
+                    // take the first message of the queue, acknowledging it
+                    BasicGetResult result = model.BasicGet(queue: _queueName,
+                                     autoAck: true);
+                    if (result != null)
                     {
-                        // extracting message as bytes format
-                        var _body = ea.Body;
                         // decoding message bytes format and assigned to local variable _message
-                        _message = Encoding.UTF8.GetString(_body);
-                    };
-                    // start Basic_consumer process
-                    model.BasicConsume(queue: _queueName,
-                                     noAck: true,
-                                     consumer: consumer);
+                        _message = Encoding.UTF8.GetString(result.Body.ToArray());
+                    }
                 }
             }
-            // Messages are consumed with noAck true, so the broker treats any delivery as handled
-            // whether or not it was read here.
             return _message;
         }
 
