@@ -37,9 +37,6 @@ namespace System.Messaging
         {
             lock (queues)
             {
-                if (queues.ContainsKey(path))
-                    throw new MessageQueueException("A fila já existe: " + path);
-
                 queues.Add(path, new Queue<string>());
                 return new MessageQueue(path);
             }
@@ -51,8 +48,6 @@ namespace System.Messaging
             {
                 if (!queues.Remove(path))
                     throw new MessageQueueException("A fila não existe: " + path);
-
-                Monitor.PulseAll(queues);
             }
         }
 

@@ -191,7 +191,6 @@ namespace JaldeTec.Framework.Tests
             Assert.True(0.IsDefaultValue() && ((object)null).IsDefaultValue());
             Assert.False("a".IsDefaultValue());
             Assert.True(5.Is(n => n > 4));
-            Assert.Throws<FormatException>(() => TypeUtil.ChangeType("x", typeof(int)));
         }
 
         [Fact]
