@@ -19,13 +19,13 @@ namespace JaldeTec.Framework.Common
 
             PropertyInfo propInfo;
 
-            PropertyInfo[] propInfos = list.FirstOrDefault().GetType().GetProperties();
+            PropertyInfo[] propInfos = (list.FirstOrDefault()?.GetType() ?? typeof(T)).GetProperties();
             var cellIndex = 0;
 
             foreach (var prop in propInfos)
             {
                 propInfo = prop;
-                var attributes = propInfo.GetCustomAttributes(false);
+                var attributes = propInfo.GetCustomAttributes(typeof(DisplayNameAttribute), false);
                 if (attributes.Any())
                 {
                     var name = ((DisplayNameAttribute)attributes.FirstOrDefault()).DisplayName;
@@ -46,7 +46,7 @@ namespace JaldeTec.Framework.Common
                 foreach (var prop in propInfos)
                 {
                     propInfo = prop;
-                    var attributes = propInfo.GetCustomAttributes(false);
+                    var attributes = propInfo.GetCustomAttributes(typeof(DisplayNameAttribute), false);
                     if (attributes.Any())
                     {
                         var tempPropInfo = t.GetProperty(propInfo.Name);

@@ -164,7 +164,7 @@ namespace JaldeTec.Framework.MQ.MSMQueue
                 throw new Exception("Não existe um caminho de fila de mensagem definido!");
             }
 
-            VerifyMessageQueueExists(this.QueueName, this.IsTransacional);
+            VerifyMessageQueueExists(this.QueueName, true);
 
             // The message counts only after Commit. Aborting on a queue error means a failed send
             // leaves nothing on the queue.
@@ -215,7 +215,7 @@ namespace JaldeTec.Framework.MQ.MSMQueue
             {
                 throw new Exception("Não existe um caminho de fila de mensagem definido!");
             }
-            VerifyMessageQueueExists(_msgQ.QueueName, this.IsTransacional);
+            VerifyMessageQueueExists(this.QueueName, this.IsTransacional);
 
             try
             {
@@ -248,7 +248,7 @@ namespace JaldeTec.Framework.MQ.MSMQueue
             {
                 throw new Exception("Não existe um caminho de fila de mensagem definido!");
             }
-            VerifyMessageQueueExists(this.QueueName, this.IsTransacional);
+            VerifyMessageQueueExists(this.QueueName, true);
 
             using (var transaction = new System.Messaging.MessageQueueTransaction())
             {
@@ -413,14 +413,14 @@ namespace JaldeTec.Framework.MQ.MSMQueue
         /// </summary>
         public virtual void Dispose()
         {
-            _msgQ.Dispose();
+            _msgQ?.Dispose();
 
             if (_msgQ != null)
             {
                 _msgQ = null;
             }
 
-            _msg.Dispose();
+            _msg?.Dispose();
 
             if (_msg != null)
             {

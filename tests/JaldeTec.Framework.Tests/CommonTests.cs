@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Xml.Serialization;
 using JaldeTec.Framework.Common;
 using JaldeTec.Framework.Common.Assertions;
 using JaldeTec.Framework.Common.Clone;
@@ -39,6 +40,10 @@ namespace JaldeTec.Framework.Tests
         public Pessoa Responsavel { get; set; }
 
         public List<Pessoa> Filhos { get; set; }
+
+        public decimal Altura { get; set; }
+
+        public Cor? CorFavorita { get; set; }
     }
 
     public class Contato
@@ -46,6 +51,7 @@ namespace JaldeTec.Framework.Tests
         [DisplayName("Nome")]
         public string Nome { get; set; }
 
+        [Description("Apelido")]
         public string Apelido { get; set; }
 
         [DisplayName("Idade")]
@@ -56,6 +62,7 @@ namespace JaldeTec.Framework.Tests
     {
         [Description("Vermelho")]
         Red = 1,
+        [XmlEnum("azul")]
         Blue = 2
     }
 
@@ -104,6 +111,9 @@ namespace JaldeTec.Framework.Tests
             Assert.Equal(new[] { "Nome", "Idade" }, sheet.GetRow(0).Cells.Select(c => c.StringCellValue));
             Assert.Equal(new[] { "Bia", "5" }, sheet.GetRow(2).Cells.Select(c => c.StringCellValue));
             Assert.Equal(2, sheet.LastRowNum);
+
+            var vazia = new HSSFWorkbook(new MemoryStream(new ExcelUtility<Contato>().RetornaXM(new List<Contato>()))).GetSheetAt(0);
+            Assert.Equal(new[] { "Nome", "Idade" }, vazia.GetRow(0).Cells.Select(c => c.StringCellValue));
         }
 
         [Fact]
@@ -186,7 +196,8 @@ namespace JaldeTec.Framework.Tests
             Assert.Null("x".TryConvert(typeof(Cor)));
             Assert.True("5".CanConvertFrom(typeof(int)));
             Assert.True("5".CanConvertFrom<int>());
-            Assert.False("0".CanConvertFrom<int>());
+            Assert.True("0".CanConvertFrom<int>());
+            Assert.False("x".CanConvertFrom<int>());
             Assert.True("true".ToBoolean());
             Assert.True(0.IsDefaultValue() && ((object)null).IsDefaultValue());
             Assert.False("a".IsDefaultValue());
@@ -278,6 +289,8 @@ namespace JaldeTec.Framework.Tests
                 Idade = 30,
                 Senha = "x",
                 Nascimento = new DateTime(1990, 5, 1),
+                Altura = 1.755m,
+                CorFavorita = Cor.Blue,
                 Responsavel = new Pessoa { Nome = "Rui" },
                 Filhos = new List<Pessoa> { new Pessoa { Idade = 5 }, new Pessoa { Idade = 7 } }
             };
@@ -287,7 +300,10 @@ namespace JaldeTec.Framework.Tests
 
             Assert.DoesNotContain("Senha", texto);
             Assert.Null(volta.Senha);
+            Assert.Null(volta.Nome);
             Assert.Equal(30, volta.Idade);
+            Assert.Equal(1.755m, volta.Altura);
+            Assert.Equal(Cor.Blue, volta.CorFavorita);
             Assert.Equal(new DateTime(1990, 5, 1), volta.Nascimento);
             Assert.Equal("Rui", volta.Responsavel.Nome);
             Assert.Equal(new[] { 5, 7 }, volta.Filhos.Select(f => f.Idade));

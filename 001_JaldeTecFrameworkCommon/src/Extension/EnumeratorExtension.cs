@@ -14,8 +14,8 @@ namespace JaldeTec.Framework.Common.Extension
         {
             var type = enumVal.GetType();
             var memInfo = type.GetMember(enumVal.ToString());
-            var attributes = memInfo[0].GetCustomAttributes(typeof(T), false);
-            return (T)attributes[0];
+            var attributes = memInfo.Length > 0 ? memInfo[0].GetCustomAttributes(typeof(T), false) : new object[0];
+            return attributes.Length > 0 ? (T)attributes[0] : null;
         }
     }
 

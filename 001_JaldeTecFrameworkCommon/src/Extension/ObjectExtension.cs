@@ -31,8 +31,8 @@ namespace JaldeTec.Framework.Common.Extension
         {
             try
             {
-                var result = TryConvert<T>(owner);
-                return !(result.Equals(default(T)));
+                var result = TryConvert(owner, typeof(T));
+                return result != null;
             }
             catch
             {

@@ -120,9 +120,9 @@ namespace JaldeTec.Framework.Common.Serialization
             {
                 object obj = propertyInfo.GetValue(o, null);
                 string s = null;
-                // non-dotted number .00 değerleri sadeleştirmek için yapılan muammelat
+                // a number other than zero is written in invariant culture with all its decimals, so it reads back unchanged
                 if (!obj.Equals((double)0) && !obj.Equals((decimal)0) && !obj.Equals((float)0))
-                    s = string.Format(CultureInfo.InvariantCulture, "{0:f}", obj);
+                    s = string.Format(CultureInfo.InvariantCulture, "{0}", obj);
                 else
                     s = obj.ToString();
 
@@ -197,7 +197,7 @@ namespace JaldeTec.Framework.Common.Serialization
         {
             if (propertyInfo.PropertyType.IsEnum || nullable)
             {
-                string value = propertyInfo.GetValue(o, null).ToString();
+                string value = propertyInfo.GetValue(o, null)?.ToString();
                 object[] val = null;
 
                 try
@@ -225,19 +225,19 @@ namespace JaldeTec.Framework.Common.Serialization
         public T Deserialize<T>(TextReader textReader)
         {
             XDocument xDocument = XDocument.Load(new XmlTextReader(textReader) { XmlResolver = null });
-            return (T)Deserialize(typeof(T), xDocument);
+            return (T)Deserialize(typeof(T), xDocument.Root);
         }
 
         public T Deserialize<T>(Stream stream)
         {
             XDocument xDocument = XDocument.Load(new XmlTextReader(stream) { XmlResolver = null });
-            return (T)Deserialize(typeof(T), xDocument);
+            return (T)Deserialize(typeof(T), xDocument.Root);
         }
 
         public object Deserialize(Stream stream, Type type)
         {
             XDocument xDocument = XDocument.Load(new XmlTextReader(stream) { XmlResolver = null });
-            return Deserialize(type, xDocument);
+            return Deserialize(type, xDocument.Root);
         }
 
         private object Deserialize(IList<Type> targetTypes, Type itemType, XContainer xContainer)
@@ -332,12 +332,14 @@ namespace JaldeTec.Framework.Common.Serialization
         
         private void CheckAndReadEnumInto(object targetObject, PropertyInfo propertyInfo, XContainer xContainer)
         {
-            if (propertyInfo.PropertyType.IsEnum)
+            Type enumType = Nullable.GetUnderlyingType(propertyInfo.PropertyType) ?? propertyInfo.PropertyType;
+            if (enumType.IsEnum)
             {
                 try
                 {
-                    XElement xElement = xContainer.Descendants().Where(x => x.Name.LocalName.Equals(propertyInfo.Name)).FirstOrDefault();
-                    object enumValue = Enum.Parse(propertyInfo.PropertyType, xElement.Value);
+                    XElement xElement = xContainer.Elements().Where(x => x.Name.LocalName.Equals(propertyInfo.Name)).FirstOrDefault();
+                    FieldInfo xmlEnumField = enumType.GetFields().Where(x => x.GetCustomAttributes(typeof(XmlEnumAttribute), true).Cast<XmlEnumAttribute>().Any(a => a.Name == xElement.Value)).FirstOrDefault();
+                    object enumValue = xmlEnumField != null ? xmlEnumField.GetValue(null) : Enum.Parse(enumType, xElement.Value);
                     propertyInfo.SetValue(targetObject, enumValue, null);
                 }
 #pragma warning disable 168
@@ -352,7 +354,7 @@ namespace JaldeTec.Framework.Common.Serialization
         {
             try
             {
-                XElement xElement = xContainer.Descendants().Where(x => x.Name.LocalName.Equals(propertyInfo.Name)).FirstOrDefault();
+                XElement xElement = xContainer.Elements().Where(x => x.Name.LocalName.Equals(propertyInfo.Name)).FirstOrDefault();
                 //target type cast edilecek neseye en uygun türü özelliğe set eder.
                 Type realSetType = propertyInfo.PropertyType;
                 if (propertyInfo.PropertyType.IsGenericType && propertyInfo.PropertyType.GetGenericTypeDefinition() == typeof(Nullable<>))
@@ -375,7 +377,7 @@ namespace JaldeTec.Framework.Common.Serialization
             }
             else if (propertyInfo.PropertyType.IsClass)
             {
-                XElement xElement = xContainer.Descendants().Where(x => x.Name.LocalName.Equals(propertyInfo.Name)).FirstOrDefault();
+                XElement xElement = xContainer.Elements().Where(x => x.Name.LocalName.Equals(propertyInfo.Name)).FirstOrDefault();
                 object deserializedObject = null;
 
                 if (xElement == null)
@@ -406,7 +408,7 @@ namespace JaldeTec.Framework.Common.Serialization
                 Type itemType = propertyInfo.PropertyType.GetGenericArguments()[0];
                 IList<Type> derivedTypes = GetDerivedTypes(itemType);
 
-                XElement xElement = xContainer.Descendants().Where(x => x.Name.LocalName.Equals(propertyInfo.Name)).FirstOrDefault();
+                XElement xElement = xContainer.Elements().Where(x => x.Name.LocalName.Equals(propertyInfo.Name)).FirstOrDefault();
                 Type listType = typeof(List<>);
                 Type concreteType = listType.MakeGenericType(new Type[] { itemType });
                 IList collection = (IList)Activator.CreateInstance(concreteType);
