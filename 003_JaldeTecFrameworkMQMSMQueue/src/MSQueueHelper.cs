@@ -122,12 +122,13 @@ namespace JaldeTec.Framework.MQ.MSMQueue
         #region METHODS
 
         /// <summary>
-        /// Every call builds a new MessageQueue and resets the formatter to XML with string as the
-        /// only target type. Any category, label or custom formatter applied earlier is lost. The
-        /// existing message object is kept.
+        /// Every call disposes the MessageQueue held before, builds a new one and resets the
+        /// formatter to XML with string as the only target type. Any category, label or custom
+        /// formatter applied earlier is lost. The existing message object is kept.
         /// </summary>
         internal virtual void Init(string queueName)
         {
+            _msgQ?.Dispose();
             _msgQ = new System.Messaging.MessageQueue(queueName);
             _msgQ.Formatter = new System.Messaging.XmlMessageFormatter(new Type[] { typeof(string) });
 

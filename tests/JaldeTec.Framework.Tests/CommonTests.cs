@@ -317,7 +317,7 @@ namespace JaldeTec.Framework.Tests
             Assert.Equal("Pessoa", node.Name);
             Assert.Equal("Ana", SerializationHelper<Pessoa>.Deserialize(node).Nome);
             Assert.Equal("Ana", SerializationHelper<Pessoa>.Deserialize(SerializationHelper<Pessoa>.Serialize(new Pessoa { Nome = "Ana" })).Nome);
-            Assert.Equal("<a><b>1</b></a>", SerializationHelper<Pessoa>.RemoveAllNamespaces("<x:a xmlns:x=\"urn:x\"><x:b>1</x:b></x:a>").Replace(System.Environment.NewLine, "").Replace(" ", ""));
+            Assert.Equal("<a id=\"1\"><b>1</b></a>", SerializationHelper<Pessoa>.RemoveAllNamespaces("<x:a xmlns:x=\"urn:x\" id=\"1\"><x:b>1</x:b></x:a>").Replace(System.Environment.NewLine, "").Replace("  ", ""));
         }
 
         [Fact]

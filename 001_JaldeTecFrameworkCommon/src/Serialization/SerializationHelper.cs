@@ -252,12 +252,12 @@ namespace JaldeTec.Framework.Common.Serialization
                 XElement xElement = new XElement(xmlDocument.Name.LocalName);
                 xElement.Value = xmlDocument.Value;
 
-                foreach (XAttribute attribute in xmlDocument.Attributes())
+                foreach (XAttribute attribute in xmlDocument.Attributes().Where(a => !a.IsNamespaceDeclaration))
                     xElement.Add(attribute);
 
                 return xElement;
             }
-            return new XElement(xmlDocument.Name.LocalName, xmlDocument.Elements().Select(el => RemoveAllNamespaces(el)));
+            return new XElement(xmlDocument.Name.LocalName, xmlDocument.Attributes().Where(a => !a.IsNamespaceDeclaration), xmlDocument.Elements().Select(el => RemoveAllNamespaces(el)));
         }
 
         #endregion XMLPart
