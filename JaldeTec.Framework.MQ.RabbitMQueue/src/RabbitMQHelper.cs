@@ -104,13 +104,13 @@ namespace JaldeTec.Framework.MQ.RabbitMQueue
                                  autoDelete: false,
                                  arguments: null);
                     // convert messge body to bye[] format to use in basicPublish method
-                    byte[] _body = Encoding.UTF8.GetBytes(bodyMessage);
+                    byte[] body = Encoding.UTF8.GetBytes(bodyMessage);
 
                     //basic publish method sends message to the exchange using the routing key
                     model.BasicPublish(exchange: _exchange,
                                  routingKey: _routingKey,
                                  basicProperties: null,
-                                 body: _body);
+                                 body: body);
                 }
             }
             // release connection factory
@@ -121,7 +121,7 @@ namespace JaldeTec.Framework.MQ.RabbitMQueue
         public virtual string ReceiveFirstMessage()
         {
             // An empty queue gives null.
-            string _message = null;
+            string message = null;
             // create instance of connection factory
             ConnectionFactory factory = new ConnectionFactory() { HostName = _hostName };
 
@@ -143,12 +143,12 @@ namespace JaldeTec.Framework.MQ.RabbitMQueue
                                      autoAck: true);
                     if (result != null)
                     {
-                        // decoding message bytes format and assigned to local variable _message
-                        _message = Encoding.UTF8.GetString(result.Body.ToArray());
+                        // decoding message bytes format and assigned to local variable message
+                        message = Encoding.UTF8.GetString(result.Body.ToArray());
                     }
                 }
             }
-            return _message;
+            return message;
         }
 
         /// <summary>

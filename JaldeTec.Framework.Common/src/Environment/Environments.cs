@@ -25,12 +25,12 @@ namespace JaldeTec.Framework.Common.Environment
         /// <returns></returns>
         public static EnvironmentEnum GetCurrent()
         {
-            var enviroment = ConfigurationHelper.GetFileNameValueByKey("Ambiente", false);
+            var environment = ConfigurationHelper.GetFileNameValueByKey("Ambiente", false);
 
-            Assertion.Criar(!string.IsNullOrEmpty(enviroment), "O ambiente não foi especificado no web.config ou app.config.").Validate();
+            Assertion.Criar(!string.IsNullOrEmpty(environment), "O ambiente não foi especificado no web.config ou app.config.").Validate();
 
             EnvironmentEnum result;
-            EnvironmentEnum.TryParse(enviroment, out result);
+            EnvironmentEnum.TryParse(environment, out result);
 
             return result;
         }

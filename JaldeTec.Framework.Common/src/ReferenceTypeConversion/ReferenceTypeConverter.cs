@@ -19,7 +19,7 @@ namespace JaldeTec.Framework.Common.ReferenceTypeConversion
         /// <returns>Dönüştürülerek T türüne aktarılmış nesne.</returns>
         public T ConvertTo<T>(object obj)
         {
-            T calisan = Activator.CreateInstance<T>();
+            T hedefNesne = Activator.CreateInstance<T>();
 
             try
             {
@@ -28,7 +28,7 @@ namespace JaldeTec.Framework.Common.ReferenceTypeConversion
                 foreach (PropertyInfo pi in piArray)
                 {
                     try {
-                        calisan.GetType().GetProperty(pi.Name).SetValue(calisan, pi.GetValue(obj, null).TryConvert(calisan.GetType().GetProperty(pi.Name).PropertyType), null);
+                        hedefNesne.GetType().GetProperty(pi.Name).SetValue(hedefNesne, pi.GetValue(obj, null).TryConvert(hedefNesne.GetType().GetProperty(pi.Name).PropertyType), null);
                     }
                     catch{}
                 }
@@ -38,7 +38,7 @@ namespace JaldeTec.Framework.Common.ReferenceTypeConversion
                 /* do nothing. */
             }
 
-            return calisan;
+            return hedefNesne;
         }
 
         /// <summary>

@@ -11,39 +11,39 @@ namespace JaldeTec.Framework.Common.Security
 
         public static string Encriptar(string texto)
         {
-            byte[] buffer5 = new byte[20];
+            byte[] key = new byte[20];
             byte[] rgbIV = new byte[] { 0x12, 0x34, 0x56, 120, 0x90, 0xab, 0xcd, 0xef };
 
             try
             {
-                buffer5 = Encoding.UTF8.GetBytes(strEncrypt.ToString().Substring(0, 8));
+                key = Encoding.UTF8.GetBytes(strEncrypt.ToString().Substring(0, 8));
 
                 DESCryptoServiceProvider provider = new DESCryptoServiceProvider();
                 byte[] bytes = Encoding.UTF8.GetBytes(texto);
 
                 MemoryStream stream = new MemoryStream();
 
-                CryptoStream stream2 = new CryptoStream(stream, provider.CreateEncryptor(buffer5, rgbIV), CryptoStreamMode.Write);
+                CryptoStream cryptoStream = new CryptoStream(stream, provider.CreateEncryptor(key, rgbIV), CryptoStreamMode.Write);
                 
-                stream2.Write(bytes, 0, bytes.Length);
-                stream2.FlushFinalBlock();
+                cryptoStream.Write(bytes, 0, bytes.Length);
+                cryptoStream.FlushFinalBlock();
                 
                 return Convert.ToBase64String(stream.ToArray());
             }
-            catch (Exception exception1)
+            catch (Exception exception)
             {
-                throw exception1;
+                throw exception;
             }
         }
 
         public static string Decriptar(string texto)
         {
-            byte[] buffer5 = new byte[20];
+            byte[] key = new byte[20];
             byte[] rgbIV = new byte[] { 0x12, 0x34, 0x56, 120, 0x90, 0xab, 0xcd, 0xef };
 
             try
             {
-                buffer5 = Encoding.UTF8.GetBytes(strEncrypt.ToString().Substring(0, 8));
+                key = Encoding.UTF8.GetBytes(strEncrypt.ToString().Substring(0, 8));
 
                 DESCryptoServiceProvider provider = new DESCryptoServiceProvider();
 
@@ -51,17 +51,17 @@ namespace JaldeTec.Framework.Common.Security
 
                 MemoryStream stream = new MemoryStream();
 
-                CryptoStream stream2 = new CryptoStream(stream, provider.CreateDecryptor(buffer5, rgbIV), CryptoStreamMode.Write);
+                CryptoStream cryptoStream = new CryptoStream(stream, provider.CreateDecryptor(key, rgbIV), CryptoStreamMode.Write);
                 
-                stream2.Write(buffer, 0, buffer.Length);
-                stream2.FlushFinalBlock();
+                cryptoStream.Write(buffer, 0, buffer.Length);
+                cryptoStream.FlushFinalBlock();
 
                 Encoding encoding = Encoding.UTF8;
                 return encoding.GetString(stream.ToArray());
             }
-            catch (Exception exception1)
+            catch (Exception exception)
             {
-                throw exception1;
+                throw exception;
             }
         }
     }

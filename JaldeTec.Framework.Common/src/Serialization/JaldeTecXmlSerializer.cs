@@ -252,13 +252,13 @@ namespace JaldeTec.Framework.Common.Serialization
                     targetType = targetTypes.Where(x => x.Name.Equals((xContainer as XElement).Name.LocalName)).FirstOrDefault();
                 }
 
-                object deserilizeObject = Activator.CreateInstance(targetType);
+                object deserializedObject = Activator.CreateInstance(targetType);
 
                 PropertyInfo[] targetTypePropertyInfoArray = targetType.GetProperties();
                 foreach (PropertyInfo propertyInfo in targetTypePropertyInfoArray)
-                    ReadPropertyInto(deserilizeObject, propertyInfo, xContainer);
+                    ReadPropertyInto(deserializedObject, propertyInfo, xContainer);
 
-                return deserilizeObject;
+                return deserializedObject;
             }
             catch
             {
@@ -272,14 +272,14 @@ namespace JaldeTec.Framework.Common.Serialization
             {
                 if (xContainer == null) return null;
 
-                object deserilizeObject = Activator.CreateInstance(targetType);
+                object deserializedObject = Activator.CreateInstance(targetType);
 
                 //işaretlenmiş property ler follow edilir.
                 PropertyInfo[] targetTypePropertyInfoArray = targetType.GetProperties();
                 foreach (PropertyInfo propertyInfo in targetTypePropertyInfoArray)
-                    ReadPropertyInto(deserilizeObject, propertyInfo, xContainer);
+                    ReadPropertyInto(deserializedObject, propertyInfo, xContainer);
 
-                return deserilizeObject;
+                return deserializedObject;
             }
             catch
             {
@@ -360,9 +360,9 @@ namespace JaldeTec.Framework.Common.Serialization
                 if (propertyInfo.PropertyType.IsGenericType && propertyInfo.PropertyType.GetGenericTypeDefinition() == typeof(Nullable<>))
                     realSetType = Nullable.GetUnderlyingType(propertyInfo.PropertyType);
 
-                object targetTypedProperyValue = null; 
-                targetTypedProperyValue = Convert.ChangeType(xElement.Value, realSetType, CultureInfo.InvariantCulture);
-                propertyInfo.SetValue(targetObject, targetTypedProperyValue, null);
+                object targetTypedPropertyValue = null; 
+                targetTypedPropertyValue = Convert.ChangeType(xElement.Value, realSetType, CultureInfo.InvariantCulture);
+                propertyInfo.SetValue(targetObject, targetTypedPropertyValue, null);
             }
             catch
             { }
