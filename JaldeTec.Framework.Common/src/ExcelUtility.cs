@@ -17,15 +17,12 @@ namespace JaldeTec.Framework.Common
             ISheet sheet1 = hssfworkbook.CreateSheet();
             IRow row = sheet1.CreateRow(0);
 
-            PropertyInfo propInfo;
-
             PropertyInfo[] propInfos = (list.FirstOrDefault()?.GetType() ?? typeof(T)).GetProperties();
             var cellIndex = 0;
 
             foreach (var prop in propInfos)
             {
-                propInfo = prop;
-                var attributes = propInfo.GetCustomAttributes(typeof(DisplayNameAttribute), false);
+                var attributes = prop.GetCustomAttributes(typeof(DisplayNameAttribute), false);
                 if (attributes.Any())
                 {
                     var name = ((DisplayNameAttribute)attributes.FirstOrDefault()).DisplayName;
@@ -45,11 +42,10 @@ namespace JaldeTec.Framework.Common
                 cellIndex = 0;
                 foreach (var prop in propInfos)
                 {
-                    propInfo = prop;
-                    var attributes = propInfo.GetCustomAttributes(typeof(DisplayNameAttribute), false);
+                    var attributes = prop.GetCustomAttributes(typeof(DisplayNameAttribute), false);
                     if (attributes.Any())
                     {
-                        var tempPropInfo = t.GetProperty(propInfo.Name);
+                        var tempPropInfo = t.GetProperty(prop.Name);
                         object value = tempPropInfo.GetValue(item, null);
 
                         dataRow.CreateCell(cellIndex).SetCellValue(Convert.ToString(value));

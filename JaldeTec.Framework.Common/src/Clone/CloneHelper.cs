@@ -10,15 +10,13 @@ namespace JaldeTec.Framework.Common.Clone
         {
             try
             {
-                Stream stream = null;
                 using (var ms = new MemoryStream())
                 {
-                    stream = ms;
                     var serializer = new DataContractSerializer(source.GetType(),
                         new DataContractSerializerSettings { PreserveObjectReferences = true });
-                    serializer.WriteObject(stream, source);
-                    stream.Position = 0;
-                    return (T) serializer.ReadObject(stream);
+                    serializer.WriteObject(ms, source);
+                    ms.Position = 0;
+                    return (T) serializer.ReadObject(ms);
                 }
             }
             catch

@@ -11,8 +11,8 @@ namespace JaldeTec.Framework.Common.Security
 
         public static string Encriptar(string texto)
         {
-            byte[] key = new byte[20];
-            byte[] rgbIV = new byte[] { 0x12, 0x34, 0x56, 120, 0x90, 0xab, 0xcd, 0xef };
+            byte[] key;
+            byte[] rgbIV = new byte[] { 0x12, 0x34, 0x56, 0x78, 0x90, 0xab, 0xcd, 0xef };
 
             try
             {
@@ -38,8 +38,8 @@ namespace JaldeTec.Framework.Common.Security
 
         public static string Decriptar(string texto)
         {
-            byte[] key = new byte[20];
-            byte[] rgbIV = new byte[] { 0x12, 0x34, 0x56, 120, 0x90, 0xab, 0xcd, 0xef };
+            byte[] key;
+            byte[] rgbIV = new byte[] { 0x12, 0x34, 0x56, 0x78, 0x90, 0xab, 0xcd, 0xef };
 
             try
             {
@@ -56,8 +56,7 @@ namespace JaldeTec.Framework.Common.Security
                 cryptoStream.Write(buffer, 0, buffer.Length);
                 cryptoStream.FlushFinalBlock();
 
-                Encoding encoding = Encoding.UTF8;
-                return encoding.GetString(stream.ToArray());
+                return Encoding.UTF8.GetString(stream.ToArray());
             }
             catch (Exception exception)
             {

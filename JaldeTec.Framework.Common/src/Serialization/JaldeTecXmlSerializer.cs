@@ -119,9 +119,9 @@ namespace JaldeTec.Framework.Common.Serialization
             try
             {
                 object obj = propertyInfo.GetValue(o, null);
-                string s = null;
+                string s;
                 // a number other than zero is written in invariant culture with all its decimals, so it reads back unchanged
-                if (!obj.Equals((double)0) && !obj.Equals((decimal)0) && !obj.Equals((float)0))
+                if (!obj.Equals(0d) && !obj.Equals(0m) && !obj.Equals(0f))
                     s = string.Format(CultureInfo.InvariantCulture, "{0}", obj);
                 else
                     s = obj.ToString();
@@ -153,15 +153,15 @@ namespace JaldeTec.Framework.Common.Serialization
                     tmpnullablePropType = Nullable.GetUnderlyingType(propertyInfo.PropertyType);
                 }
 
-                object value = null;
+                string value;
                 if (tmpnullablePropType == typeof(DateTime))
                 {
-                    value = ((DateTime)(propertyInfo.GetValue(o, null))).ToString(CultureInfo.InvariantCulture);
+                    value = ((DateTime)propertyInfo.GetValue(o, null)).ToString(CultureInfo.InvariantCulture);
                 }
                 else
                     value = propertyInfo.GetValue(o, null).ToString();
                 
-                WriteString(propertyInfo.Name, value.ToString(), xmlWriter);
+                WriteString(propertyInfo.Name, value, xmlWriter);
             }
             catch
             { }
@@ -342,9 +342,7 @@ namespace JaldeTec.Framework.Common.Serialization
                     object enumValue = xmlEnumField != null ? xmlEnumField.GetValue(null) : Enum.Parse(enumType, xElement.Value);
                     propertyInfo.SetValue(targetObject, enumValue, null);
                 }
-#pragma warning disable 168
                 catch { }
-#pragma warning restore 168
             }
             else
                  ReadStringInto(targetObject, propertyInfo, xContainer);
@@ -360,8 +358,7 @@ namespace JaldeTec.Framework.Common.Serialization
                 if (propertyInfo.PropertyType.IsGenericType && propertyInfo.PropertyType.GetGenericTypeDefinition() == typeof(Nullable<>))
                     realSetType = Nullable.GetUnderlyingType(propertyInfo.PropertyType);
 
-                object targetTypedPropertyValue = null; 
-                targetTypedPropertyValue = Convert.ChangeType(xElement.Value, realSetType, CultureInfo.InvariantCulture);
+                object targetTypedPropertyValue = Convert.ChangeType(xElement.Value, realSetType, CultureInfo.InvariantCulture);
                 propertyInfo.SetValue(targetObject, targetTypedPropertyValue, null);
             }
             catch

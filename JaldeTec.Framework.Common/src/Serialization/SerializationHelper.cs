@@ -183,11 +183,7 @@ namespace JaldeTec.Framework.Common.Serialization
                 {
                     var binaryFormatter = new BinaryFormatter();
                     binaryFormatter.Serialize(mem, source);
-
-                    using (var memReader = new StreamReader(mem))
-                    {
-                        return Convert.ToBase64String(mem.ToArray());
-                    }
+                    return Convert.ToBase64String(mem.ToArray());
                 }
             }
             catch
